@@ -127,12 +127,10 @@ namespace App.Registry
 			throw new ArgumentOutOfRangeException(name, message);
 		}
 
-		/// <summary>Throws an exception if the passed value is defined for its enumeration type.</summary>
+		/// <summary>Throws an exception if the passed value is not defined for its enumeration type.</summary>
 		public static Enum DefinedEnum(string name, Enum enumValue)
 		{
-			// This throws when the value is defined and returns only undefined values, which is
-			// the opposite of its name.
-			if (Enum.IsDefined(enumValue.GetType(), enumValue))
+			if (!Enum.IsDefined(enumValue.GetType(), enumValue))
 			{
 				throw new InvalidEnumValueException(name, enumValue);
 			}
@@ -209,9 +207,9 @@ namespace App.Registry
 
 		public static object[] ArrayLength(string name, object[] items, int minLen)
 		{
-			// Null counts as length 0. The length must equal minLen exactly, not merely reach it.
+			// Null counts as length 0.
 			var len = items == null ? 0 : items.Length;
-			if (len != minLen)
+			if (len < minLen)
 			{
 				throw new ArgumentedException(Translator.TranslateFormat(Literals.StringResources.Resource74(), len, name, minLen), new Argument(Literals.StringResources.Resource75(), len), new Argument(name, items), new Argument(Literals.StringResources.Resource76(), minLen));
 			}
@@ -233,15 +231,14 @@ namespace App.Registry
 			return value;
 		}
 
-		/// <summary>Validates that a string value holds no text.</summary>
+		/// <summary>Validates that a string value holds text: not <c>null</c>, empty or white space.</summary>
 		/// <param name="name">The parameter name.</param>
 		/// <param name="value">The string value to validate.</param>
 		/// <returns>The input <paramref name="value"/>.</returns>
-		/// <exception cref="ArgumentedException"><paramref name="value"/> contains text.</exception>
+		/// <exception cref="ArgumentedException"><paramref name="value"/> is <c>null</c>, empty or white space.</exception>
 		public static string NotBlank(string name, string value)
 		{
-			// This throws when the value has text, so only blank or null input passes.
-			if (StringExtensions.HasText(value))
+			if (!StringExtensions.HasText(value))
 			{
 				throw new ArgumentedException(Translator.TranslateFormat(Literals.StringResources.Resource78(), name), new Argument(name, value));
 			}

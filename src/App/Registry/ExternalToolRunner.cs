@@ -20,7 +20,7 @@ namespace App.Registry
         {
             // The start message is written only when InstallerSupport reports an installation; the
             // failure messages below are always written.
-            if (InstallerSupport.IsInstalled())
+            if (InstallerSupport.IsInstalled)
             {
                DiagnosticLog.Write(StringResources.Resource193() + StringExtensions.ToQuoted(service) + StringResources.Resource194());
             }
@@ -67,7 +67,7 @@ namespace App.Registry
         /// <returns></returns>
         internal static bool RunSecondaryTool(string service)
         {
-            if (InstallerSupport.IsInstalled())
+            if (InstallerSupport.IsInstalled)
             {
                 DiagnosticLog.Write(StringResources.Resource202() + StringExtensions.ToQuoted(service) + StringResources.Resource203());
             }
@@ -117,7 +117,7 @@ namespace App.Registry
         /// <returns></returns>
         internal static async Task<bool> RunExternalToolAsync(string batch)
         {
-            if (InstallerSupport.IsInstalled())
+            if (InstallerSupport.IsInstalled)
             {
                 DiagnosticLog.Write(StringResources.Resource471() + StringExtensions.ToQuoted(batch) + StringResources.Resource472());
             }

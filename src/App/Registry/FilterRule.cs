@@ -77,10 +77,10 @@ public class FilterRule
   /// </summary>
   public override string ToString()
   {
-    // For an include rule only a fixed label is returned; an exclude rule needs a non-null Pattern
-    // or this throws.
-    return this.Include
+    // Either label is followed by the pattern, so every rule needs a non-null Pattern or this
+    // throws.
+    return (this.Include
       ? StringResources.Resource250()
-      : StringResources.Resource52() + this.Pattern!.ToString();
+      : StringResources.Resource52()) + this.Pattern!.ToString();
   }
 }

@@ -263,9 +263,7 @@ namespace App.Registry
         /// <returns></returns>
         public static bool HasValidDrive(string path)
         {
-            // Because ToLongPath can add a prefix to a long path, a drive path over 255 characters
-            // may no longer have ':' at index 1 and then fails this test.
-            string cleanedPath = PathHelper.ToLongPath(ValueFormatter.ToText(path).Trim());
+            string cleanedPath = PathHelper.StripLongPathPrefix(ValueFormatter.ToText(path).Trim());
             return
             (
                 cleanedPath.Length >= 3

@@ -133,9 +133,7 @@ public static class PatternHelper
   public static Regex BuildPatternRegex( string text, RegexOptions options,
     bool isMatchingWholeWord = true )
   {
-      // The last argument passed here is isFirst, not isMatchingWholeWord, so a true value anchors
-      // the pattern at the start instead of at word boundaries.
-      Regex regex = BuildRegex( text, FindType.Pattern, options, false, isMatchingWholeWord);
+      Regex regex = BuildRegex( text, FindType.Pattern, options, isMatchingWholeWord);
     return regex;
   }
 

@@ -454,7 +454,7 @@ namespace App.Registry
 
                         for (int i = 0; i < nRnd; i++)
                         {
-                            char charCurrent = maskList[XorShiftRandom.Generator().Next(maskList.Length)];
+                            char charCurrent = maskList[XorShiftRandom.Generator.Next(maskList.Length)];
                             sb_RND.Append(charCurrent);
                         }
 

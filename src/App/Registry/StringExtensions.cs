@@ -183,7 +183,7 @@ public static class StringExtensions
 	/// Braces that do not open or close a placeholder are swapped for markers first, so
 	/// string.Format does not throw on them; the markers are restored at the end.
 	/// </summary>
-	public static string SafeFormat(string format, params object[] args)
+	public static string SafeFormat(this string format, params object[] args)
 	{
 		var index = 0;
 		while (index < format.Length)
@@ -280,7 +280,7 @@ public static class StringExtensions
 		return TakeLeft(text, half) + StringResources.Resource345() + TakeRight(text, maxLength - half - 1);
 	}
 
-	public static string JoinNonBlank(string separator, params object[] objects)
+	public static string JoinNonBlank(this string separator, params object[] objects)
 	{
 		var builder = new StringBuilder();
 		foreach (var item in objects)

@@ -289,8 +289,7 @@ namespace GalvoNex.OnlineInstaller
 
         /// <summary>
         /// A null Value is shown with a fixed resource text in place of a type name. DataType must
-        /// still be non-null. The expected type is stored under the same key as the wrong type in
-        /// the first overload.
+        /// still be non-null.
         /// </summary>
         public InvalidDataTypeException(
           string DataDescription,
@@ -314,7 +313,7 @@ namespace GalvoNex.OnlineInstaller
         {
             this.AddDataEntry(StringResources.Resource390(), DataDescription);
             this.AddDataEntry(StringResources.Resource58(), Value);
-            this.AddDataEntry(StringResources.Resource396(), DataType);
+            this.AddDataEntry(StringResources.Resource395(), DataType);
         }
 
 
@@ -346,7 +345,7 @@ namespace GalvoNex.OnlineInstaller
         {
             this.AddDataEntry(StringResources.Resource390(), DataDescription);
             this.AddDataEntry(StringResources.Resource58(), Value);
-            this.AddDataEntry(StringResources.Resource396(), DataType);
+            this.AddDataEntry(StringResources.Resource395(), DataType);
         }
 
 
@@ -1516,8 +1515,7 @@ namespace GalvoNex.OnlineInstaller
 
 
         /// <summary>
-        /// A string FoundVersion selects this overload over the object one. It is stored under the
-        /// key that the other overload uses for additional info, not under the found-version key.
+        /// A string FoundVersion selects this overload over the object one.
         /// </summary>
         public VersionMismatchException(
           string ObjectKind,
@@ -1532,7 +1530,7 @@ namespace GalvoNex.OnlineInstaller
         {
             this.AddDataEntry(StringResources.Resource435(), ObjectKind);
             this.AddDataEntry(StringResources.Resource436(), ExpectedVersion);
-            this.AddDataEntry(StringResources.Resource427(), FoundVersion);
+            this.AddDataEntry(StringResources.Resource437(), FoundVersion);
         }
 
 
