@@ -445,9 +445,9 @@ namespace App.Registry
 					sb.Append(Translator.TranslateFormat(Literals.StringResources.Resource117(), ex.NativeErrorCode));
 				}
 			}
-			else if (exception is IOException)
+			else if (exceptionToUse is IOException)
 			{
-				var ex = (IOException)exception;
+				var ex = (IOException)exceptionToUse;
 				sb.Append(Translator.TranslateFormat(Literals.StringResources.Resource118(), ex.HResult));
 			}
 

@@ -193,9 +193,8 @@ public static class ProcessLauncher
     // then is written to a temporary path and launched with the shell verb.
     string script = StringResources.Resource212() + fileName + StringResources.Resource27() + arguments + NewLine +
                     StringResources.Resource213();
-    // The script path is built from the temporary folder name without its extension, so every call
-    // reuses the same path and concurrent calls overwrite each other's script.
-    string scriptPath = Path.GetFileNameWithoutExtension(Path.GetTempPath()) + StringResources.Resource214();
+    // Each call gets a script name of its own in the temporary folder.
+    string scriptPath = Path.Combine(Path.GetTempPath(), Path.GetFileNameWithoutExtension(Path.GetRandomFileName()) + StringResources.Resource214());
     File.WriteAllText(PathHelper.ToLongPath(scriptPath, false), script);
 
     ProcessStartInfo processStartInfo = new ProcessStartInfo
@@ -324,9 +323,9 @@ public static class ProcessLauncher
               arguments += StringResources.Resource217() + StringExtensions.ToQuoted(temporaryStandardOutputPath) + StringResources.Resource219() + StringExtensions.ToQuoted(temporaryStandardErrorPath);
             }
 
-            // The script path is built the same way as in RunScriptText, so both methods share one
-            // fixed file name.
-            temporaryScriptPath = Path.GetFileNameWithoutExtension(Path.GetTempPath()) + StringResources.Resource214();
+            // The script path is built the same way as in RunScriptText: a name of its own in the
+            // temporary folder.
+            temporaryScriptPath = Path.Combine(Path.GetTempPath(), Path.GetFileNameWithoutExtension(Path.GetRandomFileName()) + StringResources.Resource214());
             string scriptFullText = StringResources.Resource212() + StringExtensions.ToQuoted(commandFileName) + StringResources.Resource27() + arguments;
             File.WriteAllText( PathHelper.ToLongPath(temporaryScriptPath, false), scriptFullText );
             process.StartInfo.FileName = temporaryScriptPath;

@@ -24,7 +24,7 @@ namespace GalvoNex.OnlineInstaller
 		/// <param name="message">A formatted message to convey to the caller.</param>
 		/// <param name="arguments">An array of <see cref="Argument"/> objects containing information about the exception.</param>
 		public ArgumentedException(string message, params Argument[] arguments)
-			: this(global::App.Registry.StringExtensions.ApplyArguments(message, arguments), (Exception)null, arguments)
+			: this(message, (Exception)null, arguments)
 		{
 		}
 

@@ -101,7 +101,7 @@ public class StringList : List<string>, ICloneable
 		AddSplit(text.TrimSuffix(StringResources.Resource127()), StringResources.Resource127(), StringSplitOptions.None);
 		// Blank removal runs before trimming, so only lines already blank are dropped here,
 		// anywhere in the new range.
-		if (removeBlank) RemoveAll(static str => str.IsBlank());
+		if (removeBlank) for (var i = Count - 1; i >= beforeState; i--) if (this[i].IsBlank()) RemoveAt(i);
 		for (var i = beforeState; i < Count; i++)
 		{
 			var str = this[i].TrimSuffix(StringResources.Resource319());
