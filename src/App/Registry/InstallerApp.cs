@@ -31,6 +31,7 @@ namespace App.Registry
         [STAThread]
         public static void Main()
         {
+            PathHelper.Initialize();
             InstallerApp app = new InstallerApp();
             // Run reads StartupUri when the application starts, so it must be set before Run is
             // called.
