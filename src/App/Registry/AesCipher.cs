@@ -71,9 +71,10 @@ namespace App.Registry
             // Reads from the current position to the end, and the length must fit in an int.
             int length = (int)(inputStream.Length - inputStream.Position);
             byte[] plaintBytes = new byte[length];
-            inputStream.Read(plaintBytes, 0, length);
+            // Read may return fewer bytes than asked, so it is called until the end is reached.
+            for (int read = 0, count; read < length && (count = inputStream.Read(plaintBytes, read, length - read)) > 0; read += count) { }
 
-            return new MemoryStream(Encrypt(plaintBytes)) {Position = 0L};
+            return new MemoryStream(Encrypt(plaintBytes) ?? new byte[0]) {Position = 0L};
         }
 
         public byte[] Decrypt(byte[] data)
@@ -110,9 +111,10 @@ namespace App.Registry
         {
             int length = (int)(inputStream.Length - inputStream.Position);
             byte[] plaintBytes = new byte[length];
-            inputStream.Read(plaintBytes, 0, length);
+            // Read may return fewer bytes than asked, so it is called until the end is reached.
+            for (int read = 0, count; read < length && (count = inputStream.Read(plaintBytes, read, length - read)) > 0; read += count) { }
 
-            return new MemoryStream(Decrypt(plaintBytes)) {Position = 0L};
+            return new MemoryStream(Decrypt(plaintBytes) ?? new byte[0]) {Position = 0L};
         }
     }
 }

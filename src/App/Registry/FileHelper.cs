@@ -295,9 +295,9 @@ namespace App.Registry
                 }
                 catch (IOException rqE)
                 {
-                    // Only this one HResult is retried, up to five attempts 100 ms apart; any
+                    // Only a sharing violation is retried, up to five attempts 100 ms apart; any
                     // other IOException fails on the first try.
-                    if ((rqE.HResult == -2147024865) && (iAttempt < 5))
+                    if ((rqE.HResult == -2147024864) && (iAttempt < 5))
                     {
                         Thread.Sleep(100);
                         ++iAttempt;

@@ -84,7 +84,7 @@ namespace App.Registry
                                 // blank separator, the English text, then the translation. The
                                 // loop's own increment plus the two inside consume one group per
                                 // pass.
-                                for (int i = 1 + 1; i < lines.Length - 1; i += 1) // skip first the culture description
+                                for (int i = 1 + 1; i < lines.Length - 2; i += 1) // skip first the culture description
                                 {
                                     // A separator line that holds text means the file has lost its
                                     // alignment; the reported number is one-based.

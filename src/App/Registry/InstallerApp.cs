@@ -114,7 +114,8 @@ namespace App.Registry
             if (stream == null)
                 return null;
 
-            return new StreamReader(stream, Encoding.UTF8).ReadToEnd();
+            using (var reader = new StreamReader(stream, Encoding.UTF8))
+                return reader.ReadToEnd();
         }
 
         public static bool IsInstalled

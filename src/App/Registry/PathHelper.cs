@@ -607,10 +607,9 @@ namespace App.Registry
 
             string fixError = StringResources.Resource15();
             string returner = dirFrom;
-            // This walks up from dirFrom until it becomes a prefix of dirTo. Example: dirFrom
-            // C:\a\b and dirTo C:\a\c give one step up, to C:\a, so the result combines one step
-            // with c.
-            while (!string.Equals(returner, StringExtensions.TakeLeft(dirTo, returner.Length), StringComparison.InvariantCultureIgnoreCase))
+            // This walks up from dirFrom until dirTo lies inside it. Example: dirFrom C:\a\b and
+            // dirTo C:\a\c give one step up, to C:\a, so the result combines one step with c.
+            while (!IsChildPathOf(dirTo, returner, StringComparison.InvariantCultureIgnoreCase))
             {
                 returner = GetParentDirectory(returner);
                 // No common ancestor, for instance paths on different drives, gives null.

@@ -468,7 +468,7 @@ public static class ProcessLauncher
               // Holding the key is checked only when a line arrives, so a process that produces no
               // output cannot be cancelled this way.
               if(andCanCancelWithEscape
-                && Keyboard.IsKeyDown( Key.Cancel ))
+                && Keyboard.IsKeyDown( Key.Escape ))
               {
                 if(!process.HasExited)
                 {
@@ -487,7 +487,8 @@ public static class ProcessLauncher
                 // Each line is cleaned of one resource string before it is stored, and AppendLine
                 // adds a line break after every line, including the last.
                 string dataText = e.Data.Replace(StringResources.Resource476(), StringResources.Resource15());
-                standardOutputBuilder.AppendLine( dataText );
+                // In combined mode the error handler appends to this builder from its own thread.
+                lock(standardOutputBuilder) standardOutputBuilder.AppendLine( dataText );
               }
             }
             catch(ObjectDisposedException)
@@ -507,7 +508,7 @@ public static class ProcessLauncher
             try
             {
               if(andCanCancelWithEscape
-                && Keyboard.IsKeyDown( Key.Cancel ))
+                && Keyboard.IsKeyDown( Key.Escape ))
               {
                 if(!process.HasExited)
                 {
@@ -528,7 +529,7 @@ public static class ProcessLauncher
                 // arrival order.
                 if(isPassedOutputReferences)
                 {
-                  standardOutputBuilder.AppendLine( dataText );
+                  lock(standardOutputBuilder) standardOutputBuilder.AppendLine( dataText );
                 }
                 else
                 {

@@ -160,9 +160,8 @@ namespace App.Registry
         /// <summary> Überprüft, ob der Registry-Schlüssel einen Wert mit dem angegebenen Namen enthält. </summary>
         public static bool ValueExists(this RegistryKey registryKey, string valueName)
         {
-            // string[].Contains compares ordinally, so a name differing only in case reports false
-            // even though registry names ignore case.
-            return registryKey.GetValueNames().Contains(valueName);
+            // Registry names ignore case, so a name differing only in case is found too.
+            return registryKey.GetValueNames().Contains(valueName, StringComparer.OrdinalIgnoreCase);
         }
 
         /// <summary> Legt den Wert unter dem relativen Pfad im angegebenen Schlüssel fest. </summary>
@@ -203,10 +202,16 @@ namespace App.Registry
 
                 var subpathSecond = relativePath.Substring(subpathIndex + 1, relativePath.Length - subpathIndex - 1);
 
-                WriteValue(registryKey_Keyed, subpathSecond, value, create);
-                // The key is closed only after the recursion, since the nested writes go through
-                // it.
-                registryKey_Keyed.Close();
+                try
+                {
+                    WriteValue(registryKey_Keyed, subpathSecond, value, create);
+                }
+                finally
+                {
+                    // The key is closed only after the recursion, since the nested writes go
+                    // through it, and also when they throw.
+                    registryKey_Keyed.Close();
+                }
             }
             else
             {

@@ -377,9 +377,9 @@ namespace App.Registry
                         int from_index = nameDelimiterIndex + 1;
                         int nRnd = 0;
 
-                        // The digit loop ends at the closing '}' at the latest, because that is
-                        // not a digit.
-                        for (; char.IsDigit(target[from_index]); from_index++)
+                        // The digit loop ends at the closing '}' at the latest; with no delimiter
+                        // the count starts past it and stays 0.
+                        for (; from_index < placeholderEnd && char.IsDigit(target[from_index]); from_index++)
                             nRnd = (nRnd * 10) + (target[from_index] - '0');
 
                         StringBuilder maskList = new StringBuilder();

@@ -192,7 +192,7 @@ public static class StringExtensions
 			{
 				var end = index + 1;
 				while (end < format.Length && char.IsDigit(format[end])) end++;
-				if (end < format.Length && format[end] == ':')
+				if (end < format.Length && (format[end] == ':' || format[end] == ','))
 					while (end < format.Length && format[end] != '}') end++;
 				if (end < format.Length && format[end] == '}')
 				{

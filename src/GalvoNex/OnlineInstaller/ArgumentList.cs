@@ -267,7 +267,7 @@ namespace GalvoNex.OnlineInstaller
             {
                 if (buff.Length > 0)
                     buff.Append(' ');
-                buff.Append(argument.ToQuotedString());
+                buff.Append(prefix).Append(argument.ToQuotedString());
             }
 
             return buff.ToString();
