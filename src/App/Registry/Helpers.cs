@@ -273,7 +273,7 @@ namespace App.Registry
             translation = StringExtensions.TakeLeft(r, offset) + translation + StringExtensions.SkipFirst(r, limit);
             // Placeholders are filled after lookup, so dictionary keys keep the placeholder
             // tokens.
-            translation = translation.Replace(StringResources.Resource372(), MainWindow.d().B()).Replace(StringResources.Resource373(), MainWindow.d().A()).Replace(StringResources.Resource374(), MainWindow.d().E());
+            translation = translation.Replace(StringResources.Resource372(), MainWindow.GetProgramInfo().GetProductName()).Replace(StringResources.Resource373(), MainWindow.GetProgramInfo().GetCompanyName()).Replace(StringResources.Resource374(), MainWindow.GetProgramInfo().GetVersion());
             return translation;
         }
 

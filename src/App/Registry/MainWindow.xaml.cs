@@ -20,7 +20,7 @@ namespace App.Registry
         /// The texts that fill the translator's placeholders. Needs no window or Application, so
         /// it works from static constructors.
         /// </summary>
-        internal static ProgramInfo d()
+        internal static ProgramInfo GetProgramInfo()
         {
             return programInfo;
         }
@@ -31,17 +31,17 @@ namespace App.Registry
     /// </summary>
     internal class ProgramInfo
     {
-        public string A()
+        public string GetCompanyName()
         {
             return InstallerSupport.CompanyName;
         }
 
-        public string B()
+        public string GetProductName()
         {
             return InstallerSupport.ProductName;
         }
 
-        public string E()
+        public string GetVersion()
         {
             return Assembly.GetExecutingAssembly().GetName().Version.ToString();
         }
