@@ -178,7 +178,7 @@ namespace App.Registry
 			// different.
 			if (value != compare)
 			{
-				throw new ArgumentOutOfRangeException(name, Translator.TranslateFormat(Literals.StringResources.Resource72(), ValueFormatter.A(value, int.MaxValue), name, ValueFormatter.A(compare, int.MaxValue)));
+				throw new ArgumentOutOfRangeException(name, Translator.TranslateFormat(Literals.StringResources.Resource72(), ValueFormatter.Format(value, int.MaxValue), name, ValueFormatter.Format(compare, int.MaxValue)));
 			}
 
 			return value;
@@ -188,7 +188,7 @@ namespace App.Registry
 		{
 			if (value == compare)
 			{
-				throw new ArgumentOutOfRangeException(name, Translator.TranslateFormat(Literals.StringResources.Resource73(), ValueFormatter.A(value, int.MaxValue), name, ValueFormatter.A(compare, int.MaxValue)));
+				throw new ArgumentOutOfRangeException(name, Translator.TranslateFormat(Literals.StringResources.Resource73(), ValueFormatter.Format(value, int.MaxValue), name, ValueFormatter.Format(compare, int.MaxValue)));
 			}
 
 			return value;

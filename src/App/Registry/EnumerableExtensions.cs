@@ -191,7 +191,7 @@ namespace App.Registry
             foreach (var rqItem in rqList)
             {
                 rqBuilder.AppendLine(
-                    ObjectConverter.ToDisplayString(rqItem, int.MaxValue));
+                    ValueFormatter.Format(rqItem, int.MaxValue));
 
                 ++iCount;
             }
@@ -239,7 +239,7 @@ namespace App.Registry
                 }
 
                 rqBuilder.Append(
-                    ObjectConverter.ToDisplayString(rqItem, int.MaxValue));
+                    ValueFormatter.Format(rqItem, int.MaxValue));
 
                 ++iIndex;
             }

@@ -114,7 +114,7 @@ namespace App.Registry
 			}
 
 			sb.AppendLine(Literals.StringResources.Resource86() + exception.GetType().Name);
-			var exAsString = ValueFormatter.A(exception, keysToExclude, false, 0);
+			var exAsString = ValueFormatter.FormatProperties(exception, keysToExclude, false, 0);
 			sb.AppendLine(StringExtensions.Reindent(exAsString, 4, 2, 2, ' '));
 			if (includeData)
 			{
@@ -130,7 +130,7 @@ namespace App.Registry
 							// The data value is formatted defensively. If formatting throws, a
 							// translated placeholder replaces it, so one bad entry cannot abort
 							// the whole report.
-							dataAsStr = ValueFormatter.A(item.Value, int.MaxValue);
+							dataAsStr = ValueFormatter.Format(item.Value, int.MaxValue);
 							if (item.Value != null)
 							{
 								valueAppendum = Literals.StringResources.Resource88() + item.Value.GetType().Name + Literals.StringResources.Resource89();
@@ -171,7 +171,7 @@ namespace App.Registry
 						sb.AppendLine();
 						sb.AppendLine(Literals.StringResources.Resource95());
 						var r = ex.Response;
-						var toStr = ValueFormatter.A(r, new StringList(new[] { Literals.StringResources.Resource96() }), false, 0);
+						var toStr = ValueFormatter.FormatProperties(r, new StringList(new[] { Literals.StringResources.Resource96() }), false, 0);
 						sb.AppendLine(StringExtensions.Reindent(toStr, 4, 2, 2, ' '));
 						try
 						{
@@ -182,7 +182,7 @@ namespace App.Registry
 								foreach (var key in r.Headers.AllKeys)
 								{
 									var headerValue = r.Headers[key];
-									sb.AppendLine(Literals.StringResources.Resource97() + key + Literals.StringResources.Resource98() + ValueFormatter.A(headerValue, int.MaxValue));
+									sb.AppendLine(Literals.StringResources.Resource97() + key + Literals.StringResources.Resource98() + ValueFormatter.Format(headerValue, int.MaxValue));
 								}
 
 								sb.AppendLine();

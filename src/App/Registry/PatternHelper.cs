@@ -187,8 +187,8 @@ public static class PatternHelper
       pattern = sb.ToString();
     }
 
-    // A null or blank pattern is returned through the converter unchanged.
-    return ObjectConverter.A(pattern);
+    // A blank pattern is returned unchanged, and a null one as an empty string.
+    return ValueFormatter.ToText(pattern);
   }
 
   /// <summary>
@@ -474,7 +474,7 @@ public static class PatternHelper
   /// <returns>The text after the prefix, or the input when it has no known prefix.</returns>
   public static string StripPrefix(string escapedPattern)
   {
-    string str = ObjectConverter.A(escapedPattern).TrimStart(Array.Empty<char>());
+    string str = ValueFormatter.ToText(escapedPattern).TrimStart(Array.Empty<char>());
       if( str.StartsWith( StringResources.Resource241() ) )
     {
       // The fixed skip lengths 5, 9 and 7 must stay equal to the lengths of the matching prefixes.

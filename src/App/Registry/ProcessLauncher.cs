@@ -581,7 +581,7 @@ public static class ProcessLauncher
     int indexOfDoubleQuote, indexOfTerminatingDoubleQuote;
 
     // The input is converted and trimmed first, so leading spaces do not hide an opening quote.
-    commandLine = ObjectConverter.A(commandLine).Trim();
+    commandLine = ValueFormatter.ToText(commandLine).Trim();
 
     // Does the commandLine begin with a double quote.
     if(commandLine.StartsWith( StringResources.Resource221() ))

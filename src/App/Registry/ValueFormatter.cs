@@ -34,16 +34,11 @@ namespace App.Registry
             return value != null && StringExtensions.HasText(ToText(value));
         }
 
-        public static string A(object value, int maxLength)
-        {
-            return Format(value, maxLength);
-        }
-
         /// <summary>
         /// One "Name: value" line for each property of the value, indented by two spaces a level.
         /// Names in keysToExclude and properties whose getter throws are left out.
         /// </summary>
-        public static string A(object value, StringList keysToExclude, bool includeNonPublic, int level)
+        public static string FormatProperties(object value, StringList keysToExclude, bool includeNonPublic, int level)
         {
             var flags = BindingFlags.Instance | BindingFlags.Public;
             if (includeNonPublic)
