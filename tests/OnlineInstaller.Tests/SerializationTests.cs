@@ -53,20 +53,20 @@ namespace OnlineInstaller.Tests
             var item = new HookRecorder { Number = 4 };
             var serializer = new XmlDataSerializer(typeof(HookRecorder));
             var writer = new StringWriter();
-            serializer.Serialize7(writer, item);
+            serializer.Serialize(writer, item);
             Assert.Equal(new[] { "serializing", "serialized" }, item.Calls);
 
-            var back = (HookRecorder)serializer.Deserialize6(new StringReader(writer.ToString()));
+            var back = (HookRecorder)serializer.Deserialize(new StringReader(writer.ToString()));
             Assert.Equal(4, back.Number);
             Assert.Equal(new[] { "deserialized" }, back.Calls);
 
             var items = new List<HookRecorder> { new HookRecorder(), new HookRecorder() };
             var listSerializer = new XmlDataSerializer(typeof(List<HookRecorder>));
             var listWriter = new StringWriter();
-            listSerializer.Serialize7(listWriter, items);
+            listSerializer.Serialize(listWriter, items);
             Assert.All(items, x => Assert.Equal(new[] { "serializing", "serialized" }, x.Calls));
 
-            var backs = (List<HookRecorder>)listSerializer.Deserialize6(new StringReader(listWriter.ToString()));
+            var backs = (List<HookRecorder>)listSerializer.Deserialize(new StringReader(listWriter.ToString()));
             Assert.Equal(2, backs.Count);
             Assert.All(backs, x => Assert.Equal(new[] { "deserialized" }, x.Calls));
         }

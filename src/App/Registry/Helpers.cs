@@ -375,7 +375,7 @@ namespace App.Registry
             if (omitNamespaces) { namespaces.Add(StringResources.Resource15(), StringResources.Resource15()); }    // Remove all namespace references
             using (var stringWriter = System.Xml.XmlWriter.Create(sb, settings))
             {
-                serializer.Serialize4(stringWriter, obj, namespaces);
+                serializer.Serialize(stringWriter, obj, namespaces);
                 // Read inside the using block, so the result may miss output the writer still
                 // holds until it is disposed.
                 return sb.ToString();
@@ -390,7 +390,7 @@ namespace App.Registry
             var deserializer = new XmlDataSerializer(typeof(T));
             using (var sr = new System.IO.StringReader(xml))
             {
-                return (T)deserializer.Deserialize6(sr);
+                return (T)deserializer.Deserialize(sr);
             }
         }
     }

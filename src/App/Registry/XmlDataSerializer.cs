@@ -12,8 +12,8 @@ namespace App.Registry
     /// <summary>
     /// XmlSerializer that calls ISerialization hooks on the value, or on each item of a collection,
     /// around serialization and after deserialization, and can log unknown XML content. The hooks
-    /// run only through the numbered methods; calling the base Serialize or Deserialize overloads
-    /// directly skips them.
+    /// run only through the overloads declared here; a call through an XmlSerializer reference
+    /// reaches the base overloads and skips them.
     /// </summary>
     public class XmlDataSerializer : XmlSerializer, IDisposable
     {
@@ -80,7 +80,7 @@ namespace App.Registry
             RegisterEventHandlers();
         }
 
-        public void Serialize7(TextWriter writer, object value)
+        public new void Serialize(TextWriter writer, object value)
         {
             // The order is OnSerializing, then write, then OnSerialized. If writing throws,
             // OnSerialized is never called.
@@ -89,56 +89,56 @@ namespace App.Registry
             NotifySerialized(value);
         }
 
-        public void Serialize6(TextWriter writer, object value, XmlSerializerNamespaces namespaces)
+        public new void Serialize(TextWriter writer, object value, XmlSerializerNamespaces namespaces)
         {
             NotifySerializing(value);
             base.Serialize(writer, value, namespaces);
             NotifySerialized(value);
         }
 
-        public void Serialize5(XmlWriter writer, object value)
+        public new void Serialize(XmlWriter writer, object value)
         {
             NotifySerializing(value);
             base.Serialize(writer, value);
             NotifySerialized(value);
         }
 
-        public void Serialize4(XmlWriter writer, object value, XmlSerializerNamespaces namespaces)
+        public new void Serialize(XmlWriter writer, object value, XmlSerializerNamespaces namespaces)
         {
             NotifySerializing(value);
             base.Serialize(writer, value, namespaces);
             NotifySerialized(value);
         }
 
-        public void Serialize3(XmlWriter writer, object value, XmlSerializerNamespaces namespaces, string encodingStyle)
+        public new void Serialize(XmlWriter writer, object value, XmlSerializerNamespaces namespaces, string encodingStyle)
         {
             NotifySerializing(value);
             base.Serialize(writer, value, namespaces, encodingStyle);
             NotifySerialized(value);
         }
 
-        public void Serialize2(XmlWriter writer, object value, XmlSerializerNamespaces namespaces, string encodingStyle, string id)
+        public new void Serialize(XmlWriter writer, object value, XmlSerializerNamespaces namespaces, string encodingStyle, string id)
         {
             NotifySerializing(value);
             base.Serialize(writer, value, namespaces, encodingStyle, id);
             NotifySerialized(value);
         }
 
-        public void Serialize9(Stream stream, object value)
+        public new void Serialize(Stream stream, object value)
         {
             NotifySerializing(value);
             base.Serialize(stream, value);
             NotifySerialized(value);
         }
 
-        public void Serialize8(Stream stream, object value, XmlSerializerNamespaces namespaces)
+        public new void Serialize(Stream stream, object value, XmlSerializerNamespaces namespaces)
         {
             NotifySerializing(value);
             base.Serialize(stream, value, namespaces);
             NotifySerialized(value);
         }
 
-        public object Deserialize7(Stream stream)
+        public new object Deserialize(Stream stream)
         {
             // Deserialization has only an after hook, because the object does not exist until the
             // base call returns.
@@ -147,35 +147,35 @@ namespace App.Registry
             return result;
         }
 
-        public object Deserialize5(XmlReader reader)
+        public new object Deserialize(XmlReader reader)
         {
             object result = base.Deserialize(reader);
             NotifyDeserialized(result);
             return result;
         }
 
-        public object Deserialize3(XmlReader reader, string encodingStyle)
+        public new object Deserialize(XmlReader reader, string encodingStyle)
         {
             object result = base.Deserialize(reader, encodingStyle);
             NotifyDeserialized(result);
             return result;
         }
 
-        public object Deserialize4(XmlReader reader, XmlDeserializationEvents events)
+        public new object Deserialize(XmlReader reader, XmlDeserializationEvents events)
         {
             object result = base.Deserialize(reader, events);
             NotifyDeserialized(result);
             return result;
         }
 
-        public object Deserialize6(TextReader reader)
+        public new object Deserialize(TextReader reader)
         {
             object result = base.Deserialize(reader);
             NotifyDeserialized(result);
             return result;
         }
 
-        public object Deserialize2(XmlReader reader, string encodingStyle, XmlDeserializationEvents events)
+        public new object Deserialize(XmlReader reader, string encodingStyle, XmlDeserializationEvents events)
         {
             object result = base.Deserialize(reader, encodingStyle, events);
             NotifyDeserialized(result);
@@ -352,12 +352,12 @@ namespace App.Registry
         /// </summary>
         ~XmlDataSerializer()
         {
-            Dispose2(false);
+            Dispose(false);
         }
 
         public void Dispose()
         {
-            Dispose2(true);
+            Dispose(true);
             GC.SuppressFinalize(this);
         }
 
@@ -365,7 +365,7 @@ namespace App.Registry
         /// Calling it again after the first time does nothing. Handlers are detached only on an
         /// explicit Dispose.
         /// </summary>
-        protected virtual void Dispose2(bool disposing)
+        protected virtual void Dispose(bool disposing)
         {
             if (!disposed)
             {
