@@ -126,25 +126,25 @@ namespace App.Registry
                 }
             }
         }
-        private static string DecodeLine(string r)
+        private static string DecodeLine(string line)
         {
-            FindTextBounds(r, out int offset, out int limit);
-            return r.Substring(offset, limit - offset).
+            FindTextBounds(line, out int offset, out int limit);
+            return line.Substring(offset, limit - offset).
                 Replace(StringResources.Resource129(), StringResources.Resource127()).Replace(StringResources.Resource131(), StringResources.Resource319()).
                 Replace(StringResources.Resource365(), System.Environment.NewLine).Replace(StringResources.Resource366(), '\u00A0'.ToString()).Replace(StringResources.Resource367(), StringResources.Resource185());
         }
         /// <summary>
         /// Finds the core text between leading and trailing punctuation, so that one dictionary key
-        /// serves variants such as "Name:" and "Name...". s never exceeds t.
+        /// serves variants such as "Name:" and "Name...". offset never exceeds limit.
         /// </summary>
-        public static void FindTextBounds(string r, out int s, out int t)
+        public static void FindTextBounds(string text, out int offset, out int limit)
         {
-            s = 0;
-            while (s < r.Length && leadingTrimChars.Contains(r[s])) { s += 1; }
-            if (StringExtensions.Slice(r, s, 2) == StringResources.Resource368()) { s += 2; }
-            t = r.Length;
-            if (r.EndsWith(StringResources.Resource369())) { t -= 4; }
-            while (t > s && trailingTrimChars.Contains(r[t - 1])) { t -= 1; }
+            offset = 0;
+            while (offset < text.Length && leadingTrimChars.Contains(text[offset])) { offset += 1; }
+            if (StringExtensions.Slice(text, offset, 2) == StringResources.Resource368()) { offset += 2; }
+            limit = text.Length;
+            if (text.EndsWith(StringResources.Resource369())) { limit -= 4; }
+            while (limit > offset && trailingTrimChars.Contains(text[limit - 1])) { limit -= 1; }
         }
 
         /// <summary>
@@ -152,10 +152,10 @@ namespace App.Registry
         /// children, so one element can be visited more than once. This only holds because
         /// translating an already translated text leaves it unchanged.
         /// </summary>
-        internal static void TranslateTree(DependencyObject r)
+        internal static void TranslateTree(DependencyObject root)
         {
-            VisualTreeWalker2.VisitChildren(r, new System.Func<DependencyObject, bool>(TranslateChildren), preference_for_children: true);
-            VisualTreeWalker.VisitChildren(r, new System.Func<DependencyObject, bool>(TranslateChildren), true);
+            VisualChildWalker.VisitChildren(root, new System.Func<DependencyObject, bool>(TranslateChildren), recurse: true);
+            VisualTreeWalker.VisitChildren(root, new System.Func<DependencyObject, bool>(TranslateChildren), true);
         }
         private static bool TranslateChildren(DependencyObject child)
         {
@@ -232,36 +232,36 @@ namespace App.Registry
         }
 
         /// <returns>A non-null translated string</returns>
-        public static string TranslateText(string r)
+        public static string TranslateText(string text)
         {
-            if (StringExtensions.IsBlank(r)) { return r; }
+            if (StringExtensions.IsBlank(text)) { return text; }
             // Multi-part text is translated part by part and joined again; empty parts are
             // dropped, so separators that repeat collapse.
-            if (r.Contains(StringResources.Resource370()) && r != StringResources.Resource370())
+            if (text.Contains(StringResources.Resource370()) && text != StringResources.Resource370())
             {
-                var lines = r.Split(new string[] { StringResources.Resource370() }, StringSplitOptions.RemoveEmptyEntries);
+                var lines = text.Split(new string[] { StringResources.Resource370() }, StringSplitOptions.RemoveEmptyEntries);
                 for (int i = 0; i < lines.Length; i++)
                 {
                     lines[i] = TranslateText(lines[i]);
                 }
                 return StringExtensions.JoinNonBlank(Translator.JoinFormat, lines);
             }
-            FindTextBounds(r, out int offset, out int limit);
+            FindTextBounds(text, out int offset, out int limit);
             // Blank text or text with at most one core character is returned unchanged.
-            if (limit <= offset + 1) { return r; }
-            var rTrim = r.Substring(offset, limit - offset);
+            if (limit <= offset + 1) { return text; }
+            var coreText = text.Substring(offset, limit - offset);
             bool found = false;
-            var translation = rTrim;
+            var translation = coreText;
             if (translations != null)
             {
-                found = translations.TryGetValue(rTrim, out translation);
-                if (!found) { translation = rTrim; }
+                found = translations.TryGetValue(coreText, out translation);
+                if (!found) { translation = coreText; }
             }
             // A key ending in '|' plus one character is a context-marked text; when no exact entry
             // exists, the marker is stripped and the bare text is looked up or returned.
-            if (!found && StringExtensions.CharAt(rTrim, rTrim.Length - 2) == '|')
+            if (!found && StringExtensions.CharAt(coreText, coreText.Length - 2) == '|')
             {
-                var msgContext = StringExtensions.TakeLeft(rTrim, rTrim.Length - 2);
+                var msgContext = StringExtensions.TakeLeft(coreText, coreText.Length - 2);
                 if (translations != null)
                 {
                     found = translations.TryGetValue(msgContext, out translation);
@@ -270,16 +270,16 @@ namespace App.Registry
             }
             translation = translation.Replace(StringResources.Resource131(), StringResources.Resource319()).Replace(StringResources.Resource129(), StringResources.Resource127()).Replace(StringResources.Resource371(), StringResources.Resource185()).Replace(StringResources.Resource366(), '\u00A0'.ToString());
             // The trimmed punctuation from the original is put back around the translated core.
-            translation = StringExtensions.TakeLeft(r, offset) + translation + StringExtensions.SkipFirst(r, limit);
+            translation = StringExtensions.TakeLeft(text, offset) + translation + StringExtensions.SkipFirst(text, limit);
             // Placeholders are filled after lookup, so dictionary keys keep the placeholder
             // tokens.
             translation = translation.Replace(StringResources.Resource372(), MainWindow.GetProgramInfo().GetProductName()).Replace(StringResources.Resource373(), MainWindow.GetProgramInfo().GetCompanyName()).Replace(StringResources.Resource374(), MainWindow.GetProgramInfo().GetVersion());
             return translation;
         }
 
-        internal static void AddTranslation(string r, string s)
+        internal static void AddTranslation(string text, string translation)
         {
-            translations[r] = s;
+            translations[text] = translation;
         }
 
         private static readonly char[] leadingTrimChars = new char[] { ' ', '.', ',', '*', ')' };
@@ -292,26 +292,25 @@ namespace App.Registry
 
     /// <summary>
     /// Calls func on every direct visual child first, then descends only when
-    /// preference_for_children is set; a false from func ends the walk at once. Non-Visual nodes
-    /// are skipped.
+    /// recurse is set; a false from func ends the walk at once. Non-Visual nodes are skipped.
     /// </summary>
-    internal class VisualTreeWalker2
+    internal class VisualChildWalker
     {
-        public static bool VisitChildren(DependencyObject child, System.Func<DependencyObject, bool> func, bool preference_for_children = false)
+        public static bool VisitChildren(DependencyObject parent, System.Func<DependencyObject, bool> func, bool recurse = false)
         {
-            if (child is Visual visual)
+            if (parent is Visual visual)
             {
-                var childCount = VisualTreeHelper.GetChildrenCount(child);
+                var childCount = VisualTreeHelper.GetChildrenCount(parent);
                 for (int i = 0; i < childCount; i++)
                 {
-                    var grand_child = VisualTreeHelper.GetChild(child, i);      // get child nº "i"
-                    if (!func(grand_child)) { return false; }
+                    var child = VisualTreeHelper.GetChild(parent, i);      // get child nº "i"
+                    if (!func(child)) { return false; }
                 }
-                if (preference_for_children)
+                if (recurse)
                 {
                     for (int i = 0; i < childCount; i++)
                     {
-                        if (!VisitChildren(VisualTreeHelper.GetChild(child, i), func, true))
+                        if (!VisitChildren(VisualTreeHelper.GetChild(parent, i), func, true))
                         {
                             return false;
                         }
@@ -324,15 +323,15 @@ namespace App.Registry
 
     internal static class UrlCoder
     {
-        public static string UrlEncode(string r)
+        public static string UrlEncode(string text)
         {
             // Adjusts the WebUtility output with two replacements after encoding, so the result
             // differs from plain WebUtility.UrlEncode.
-            return System.Net.WebUtility.UrlEncode(r).Replace(StringResources.Resource375(), StringResources.Resource11()).Replace(StringResources.Resource250(), StringResources.Resource376());
+            return System.Net.WebUtility.UrlEncode(text).Replace(StringResources.Resource375(), StringResources.Resource11()).Replace(StringResources.Resource250(), StringResources.Resource376());
         }
-        public static string UrlDecode(string r)
+        public static string UrlDecode(string text)
         {
-            return System.Net.WebUtility.UrlDecode(r);
+            return System.Net.WebUtility.UrlDecode(text);
         }
     }
 
