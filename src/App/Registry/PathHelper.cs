@@ -49,9 +49,9 @@ namespace App.Registry
         /// Prepends the long path prefix to the string if needed
         /// </summary>
         /// <param name="path"></param>
-        /// <param name="press"></param>
+        /// <param name="force"></param>
         /// <returns></returns>
-        public static string ToLongPath(string path, bool press = false)
+        public static string ToLongPath(string path, bool force = false)
         {
             // While the flag is false, every input, long or not, comes back exactly as it was
             // passed, untrimmed.
@@ -69,14 +69,14 @@ namespace App.Registry
                     // Trimming happens only on this branch, so callers can get a trimmed or an
                     // untrimmed path depending on the flag and on blankness.
                     path = path.Trim();
-                    // A prefix is added only for long paths (over 255 characters) or when press is
+                    // A prefix is added only for long paths (over 255 characters) or when force is
                     // set, and never to a path that already has the prefix or contains a forward
                     // slash.
                     if (
                         (
                             path.Length > 255
                             ||
-                            press
+                            force
                         )
                         && !path.StartsWith(StringResources.Resource116())
                         && !StringExtensions.ContainsChar(path, '/') // A path containing / is left as it is...let exceptions occur elsewhere.
@@ -110,7 +110,7 @@ namespace App.Registry
                 }
             }
 
-            // Relative paths, and rooted paths below the length limit with press off, reach this
+            // Relative paths, and rooted paths below the length limit with force off, reach this
             // point unchanged.
             return path;
         }
@@ -701,7 +701,7 @@ namespace App.Registry
             return path != null && (path.Contains(StringResources.Resource190()) || path.Contains(StringResources.Resource37()));
         }
 
-        public static bool IsValidPathChar(char path)
+        public static bool IsValidPathChar(char ch)
         {
             // The array is filled lazily without a lock; concurrent first calls only fill it more
             // than once with the same contents.
@@ -709,7 +709,7 @@ namespace App.Registry
             {
                 _invalidPathChars = Path.GetInvalidPathChars();
             }
-            return !_invalidPathChars.Contains(path);
+            return !_invalidPathChars.Contains(ch);
         }
 
         public static bool HasInvalidPathChars(string path)
@@ -734,7 +734,7 @@ namespace App.Registry
         /// </summary>
         /// <param name="dirtyFileName"></param>
         /// <returns></returns>
-        public static string Logger(string dirtyFileName)
+        public static string SanitizeFileName(string dirtyFileName)
         {
             var sb = new StringBuilder(dirtyFileName);
             var invalidChars = Path.GetInvalidFileNameChars();

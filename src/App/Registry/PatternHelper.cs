@@ -507,15 +507,15 @@ public static class PatternHelper
   /// <summary>
   /// Quotes the text when it contains a '+' or '-' and does not already start with the quote marker.
   /// </summary>
-  public static string CharClassifier(string processStart)
+  public static string QuoteIfHasOperator(string text)
   {
-    if(( processStart != null )
-      && ( processStart.IndexOfAny(new[] {'+', '-'}) != -1)
-      && ( !processStart.StartsWith( StringResources.Resource221() )))
+    if(( text != null )
+      && ( text.IndexOfAny(new[] {'+', '-'}) != -1)
+      && ( !text.StartsWith( StringResources.Resource221() )))
     {
-      return StringExtensions.ToQuoted(processStart);
+      return StringExtensions.ToQuoted(text);
     }
 
-    return processStart!;
+    return text!;
   }
 }

@@ -58,12 +58,12 @@ public static class ProcessLauncher
     workingDirectory = StringExtensions.NullIfBlank(workingDirectory);
     try
     {
-      bool isLinuxPath = false;
+      bool hasColonPastDrive = false;
       if(fileName.IndexOf(':') > 1)
       {
-        isLinuxPath = true;
+        hasColonPastDrive = true;
       }
-      if(isLinuxPath)
+      if(hasColonPastDrive)
       {
         return Process.Start( new ProcessStartInfo
         {

@@ -79,9 +79,9 @@ public static class StringExtensions
 		return true;
 	}
 
-	public static bool IsValidCharacters(this string text)
+	public static bool IsHexDigits(this string text)
 	{
-		// Despite the name, passes only hex digits; empty text returns true.
+		// Empty text returns true.
 		if (text == null) return false;
 		foreach (var ch in text)
 			if (!CharExtensions.IsHexDigit(ch)) return false;

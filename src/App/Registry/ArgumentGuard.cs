@@ -13,14 +13,13 @@ namespace App.Registry
 		// Public Methods (18)
 
 		/// <summary>Throws an exception if the specified condition is not true.</summary>
-		/// <param name="text"><c>true</c> to not throw an exception; <c>false</c> to throw an exception.</param>
+		/// <param name="condition"><c>true</c> to not throw an exception; <c>false</c> to throw an exception.</param>
 		/// <param name="message">A message that describes the assertion error.</param>
 		/// <param name="arguments">Information that may be useful when focusing about why the exception was thrown.</param>
 		/// <exception cref="ArgumentedException">Throws an exception if the specified condition is <c>false</c>.</exception>
-		public static void Require(bool text, string message, params Argument[] arguments)
+		public static void Require(bool condition, string message, params Argument[] arguments)
 		{
-			// Despite its name, text is the condition. Passing false throws.
-			if (!text)
+			if (!condition)
 			{
 				throw new ArgumentedException(Translator.TranslateFormat(Literals.StringResources.Resource64(), message), arguments);
 			}
