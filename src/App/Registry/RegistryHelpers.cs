@@ -271,16 +271,16 @@ namespace App.Registry
             bool removed = false;
 
             string relative_Path;
-            RegistryKey registryKey = ParseRootKey(full_RegistryKey_Path, out relative_Path);
+            RegistryKey rootKey = ParseRootKey(full_RegistryKey_Path, out relative_Path);
 
-            if (registryKey != null)
+            if (rootKey != null)
             {
                 // A key with this path is deleted first. Only if there is none is the path tried
                 // as a value.
-                RegistryKey registryKey2 = registryKey.OpenSubKey(relative_Path);
-                if (registryKey2 != null)
+                RegistryKey subKey = rootKey.OpenSubKey(relative_Path);
+                if (subKey != null)
                 {
-                    registryKey2.DeleteKeyTree();
+                    subKey.DeleteKeyTree();
                     removed = true;
                 }
                 else
@@ -293,21 +293,21 @@ namespace App.Registry
 
                     // Without a parent part, the value lives directly on the root hive.
                     if (StringExtensions.HasText(registryValue_Path))
-                        registryKey2 = registryKey.OpenSubKey(registryValue_Path, true);
+                        subKey = rootKey.OpenSubKey(registryValue_Path, true);
                     else
-                        registryKey2 = registryKey;
+                        subKey = rootKey;
 
-                    if (registryKey2 != null && registryKey2.ValueExists(registryValueName))
+                    if (subKey != null && subKey.ValueExists(registryValueName))
                     {
-                        registryKey2.DeleteValue(registryValueName);
+                        subKey.DeleteValue(registryValueName);
                         removed = true;
                     }
 
 
                     // Only a key opened here is disposed, never the root hive itself.
-                    if (StringExtensions.HasText(registryValue_Path) && registryKey2 != null)
+                    if (StringExtensions.HasText(registryValue_Path) && subKey != null)
                     {
-                        registryKey2.Dispose();
+                        subKey.Dispose();
                     }
                 }
             }
@@ -341,19 +341,19 @@ namespace App.Registry
 
 
             // Erstellen Sie die Einträge für den Datentyp.
-            RegistryKey registryKey = Microsoft.Win32.Registry.ClassesRoot.CreateSubKey(name);
+            RegistryKey typeKey = Microsoft.Win32.Registry.ClassesRoot.CreateSubKey(name);
             // The layout is type\<verb container>\entry\<command key>. The entry's default value
             // holds the description and the innermost key's default value holds the command line.
-            RegistryKey registryKey2 = registryKey.CreateSubKey(StringResources.Resource266());
-            RegistryKey registryKey3 = registryKey2.CreateSubKey(entry);
-            registryKey3.SetValue(null, desc);
-            RegistryKey registryKey4 = registryKey3.CreateSubKey(StringResources.Resource267());
-            registryKey4.SetValue(null, command);
+            RegistryKey verbsKey = typeKey.CreateSubKey(StringResources.Resource266());
+            RegistryKey entryKey = verbsKey.CreateSubKey(entry);
+            entryKey.SetValue(null, desc);
+            RegistryKey commandKey = entryKey.CreateSubKey(StringResources.Resource267());
+            commandKey.SetValue(null, command);
             // Handles are closed from the innermost key outward.
-            registryKey4.Close();
-            registryKey3.Close();
-            registryKey2.Close();
-            registryKey.Close();
+            commandKey.Close();
+            entryKey.Close();
+            verbsKey.Close();
+            typeKey.Close();
             key.Close();
         }
 
@@ -366,32 +366,32 @@ namespace App.Registry
         public static void UnregisterShellVerb(string extension, string entry)
         {
             // ReadValue returns a RegistryKey here when the extension exists as a subkey.
-            RegistryKey k1 = (RegistryKey)ReadValue(Microsoft.Win32.Registry.ClassesRoot, extension, false);
-            if (k1 != null)
+            RegistryKey extensionKey = (RegistryKey)ReadValue(Microsoft.Win32.Registry.ClassesRoot, extension, false);
+            if (extensionKey != null)
             {
-                string name = (string)k1.GetValue(null);
+                string name = (string)extensionKey.GetValue(null);
 
 
-                RegistryKey k2 = (RegistryKey)ReadValue(Microsoft.Win32.Registry.ClassesRoot, name, true);
-                if (k2 != null)
+                RegistryKey typeKey = (RegistryKey)ReadValue(Microsoft.Win32.Registry.ClassesRoot, name, true);
+                if (typeKey != null)
                 {
                     // CreateSubKey opens the verb container, creating it if it is absent. That
-                    // requires k2 to be opened writable.
-                    RegistryKey k3 = k2.CreateSubKey(StringResources.Resource266());
-                    if (k3 != null)
+                    // requires the type key to be opened writable.
+                    RegistryKey verbsKey = typeKey.CreateSubKey(StringResources.Resource266());
+                    if (verbsKey != null)
                     {
                         // The existence check avoids the exception DeleteSubKeyTree raises for a
                         // missing subkey.
-                        if (k3.SubKeyExists(entry))
+                        if (verbsKey.SubKeyExists(entry))
                         {
-                            k3.DeleteSubKeyTree(entry);
+                            verbsKey.DeleteSubKeyTree(entry);
                         }
 
-                        k3.Close();
+                        verbsKey.Close();
                     }
-                    k2.Close();
+                    typeKey.Close();
                 }
-                k1.Close();
+                extensionKey.Close();
             }
         }
 
@@ -402,16 +402,16 @@ namespace App.Registry
         {
             // The layout matches RegisterShellCommand but is placed directly under keyName,
             // without going through an extension.
-            RegistryKey registryKey = Microsoft.Win32.Registry.ClassesRoot.CreateSubKey(keyName);
-            RegistryKey registryKey2 = registryKey.CreateSubKey(StringResources.Resource266());
-            RegistryKey registryKey3 = registryKey2.CreateSubKey(entry);
-            registryKey3.SetValue(null, desc);
-            RegistryKey registryKey4 = registryKey3.CreateSubKey(StringResources.Resource267());
-            registryKey4.SetValue(null, command);
-            registryKey4.Close();
-            registryKey3.Close();
-            registryKey2.Close();
-            registryKey.Close();
+            RegistryKey typeKey = Microsoft.Win32.Registry.ClassesRoot.CreateSubKey(keyName);
+            RegistryKey verbsKey = typeKey.CreateSubKey(StringResources.Resource266());
+            RegistryKey entryKey = verbsKey.CreateSubKey(entry);
+            entryKey.SetValue(null, desc);
+            RegistryKey commandKey = entryKey.CreateSubKey(StringResources.Resource267());
+            commandKey.SetValue(null, command);
+            commandKey.Close();
+            entryKey.Close();
+            verbsKey.Close();
+            typeKey.Close();
         }
 
         /// <summary>
@@ -420,20 +420,20 @@ namespace App.Registry
         public static void RemoveShellVerb(string keyName, string entry)
         {
             // The key must be writable for the subkey deletion below.
-            RegistryKey k1 = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(keyName, true);
-            if (k1 != null)
+            RegistryKey typeKey = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(keyName, true);
+            if (typeKey != null)
             {
-                RegistryKey k2 = k1.OpenSubKey(StringResources.Resource266(), true);
-                if (k2 != null)
+                RegistryKey verbsKey = typeKey.OpenSubKey(StringResources.Resource266(), true);
+                if (verbsKey != null)
                 {
-                    if (k2.SubKeyExists(entry))
+                    if (verbsKey.SubKeyExists(entry))
                     {
-                        k2.DeleteSubKeyTree(entry);
+                        verbsKey.DeleteSubKeyTree(entry);
                     }
 
-                    k2.Close();
+                    verbsKey.Close();
                 }
-                k1.Close();
+                typeKey.Close();
             }
         }
     }
