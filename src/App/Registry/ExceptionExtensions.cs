@@ -451,7 +451,7 @@ namespace App.Registry
 				sb.Append(Translator.TranslateFormat(Literals.StringResources.Resource118(), ex.HResult));
 			}
 
-			var filePath = (string)null;
+			string filePath = null;
 			// The path is read from the original exception's Data, first under key Resource119 and
 			// then under Resource120. It is appended only when the text does not already contain
 			// it.

@@ -45,16 +45,16 @@ namespace App.Registry
                             if (translation == null && value.Length > 2)
                             {
                                 // Try to find a generic language translation
-                                var value_2 = StringExtensions.TakeLeft(value, 2);
-                                translation = InstallerSupport.ReadResourceText(StringResources.Resource359() + (value_2) + StringResources.Resource360(), baseNamespace);
-                                value = value_2;
+                                var languageCode = StringExtensions.TakeLeft(value, 2);
+                                translation = InstallerSupport.ReadResourceText(StringResources.Resource359() + languageCode + StringResources.Resource360(), baseNamespace);
+                                value = languageCode;
                             }
                             // A bare language code can instead pick the first embedded regional
                             // file for that language, in manifest order.
                             if (translation == null && value.Length == 2)
                             {
                                 // Try to find a more specific language translation
-                                var valueCode = (string)baseNamespace + (StringResources.Resource361()) + (value);
+                                var valueCode = baseNamespace + StringResources.Resource361() + value;
                                 var manifestNames = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceNames();
                                 foreach (var manifestName in manifestNames)
                                 {
@@ -79,7 +79,7 @@ namespace App.Registry
                                 ArgumentGuard.Require(StringExtensions.TrimPrefix(lines[1], StringResources.Resource362(), System.StringComparison.CurrentCulture).TrimStart(Array.Empty<char>()) == value, StringResources.Resource363(), Array.Empty<Argument>());
                                 // Capacity is only a size hint: roughly one entry per two lines
                                 // after the header.
-                                translations = new System.Collections.Generic.Dictionary<string, string>(((int)(lines.Length - 3) / 2));
+                                translations = new System.Collections.Generic.Dictionary<string, string>((lines.Length - 3) / 2);
                                 // Entries are read in groups of three lines after the header: a
                                 // blank separator, the English text, then the translation. The
                                 // loop's own increment plus the two inside consume one group per

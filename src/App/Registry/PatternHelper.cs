@@ -133,8 +133,7 @@ public static class PatternHelper
   public static Regex BuildPatternRegex( string text, RegexOptions options,
     bool isMatchingWholeWord = true )
   {
-      Regex regex = BuildRegex( text, FindType.Pattern, options, isMatchingWholeWord);
-    return regex;
+    return BuildRegex( text, FindType.Pattern, options, isMatchingWholeWord);
   }
 
   /// <summary>
