@@ -345,12 +345,12 @@ namespace App.Registry
 
 				// The tick suffix makes the probe file name unique enough not to clash with an
 				// existing file.
-				var tf = System.IO.Path.Combine(directoryPath, Literals.StringResources.Resource42() + System.DateTime.Now.Ticks.ToString());
+				var probeFile = System.IO.Path.Combine(directoryPath, Literals.StringResources.Resource42() + System.DateTime.Now.Ticks.ToString());
 				try
 				{
 					// Writing succeeds only with create rights. Any write failure maps to false
 					// rather than an exception.
-					System.IO.File.WriteAllText(tf, Literals.StringResources.Resource43());
+					System.IO.File.WriteAllText(probeFile, Literals.StringResources.Resource43());
 					return true;
 				}
 				catch
@@ -362,7 +362,7 @@ namespace App.Registry
 					// The probe file is always deleted, even after a failed write. File.Delete on
 					// a missing file does not throw, but a failed delete here reaches the outer
 					// catch and turns the result into false.
-					System.IO.File.Delete(tf);
+					System.IO.File.Delete(probeFile);
 				}
 			}
 			catch

@@ -605,32 +605,32 @@ namespace App.Registry
             dirTo = ResolveFullPath(dirTo);
             dirFrom = ResolveFullPath(dirFrom);
 
-            string fixError = StringResources.Resource15();
-            string returner = dirFrom;
+            string upSteps = StringResources.Resource15();
+            string commonParent = dirFrom;
             // This walks up from dirFrom until dirTo lies inside it. Example: dirFrom C:\a\b and
             // dirTo C:\a\c give one step up, to C:\a, so the result combines one step with c.
-            while (!IsChildPathOf(dirTo, returner, StringComparison.InvariantCultureIgnoreCase))
+            while (!IsChildPathOf(dirTo, commonParent, StringComparison.InvariantCultureIgnoreCase))
             {
-                returner = GetParentDirectory(returner);
+                commonParent = GetParentDirectory(commonParent);
                 // No common ancestor, for instance paths on different drives, gives null.
-                if (returner == null)
+                if (commonParent == null)
                 {
                     return null;
                 }
-                if (fixError.Length > 0)
+                if (upSteps.Length > 0)
                 {
-                    fixError += StringResources.Resource185();
+                    upSteps += StringResources.Resource185();
                 }
-                fixError += StringResources.Resource189();
+                upSteps += StringResources.Resource189();
             }
             // When no step up was needed, dirTo lies inside dirFrom and the result starts from the
             // current folder instead.
-            if (fixError == StringResources.Resource15())
+            if (upSteps == StringResources.Resource15())
             {
-                fixError = StringResources.Resource5();
+                upSteps = StringResources.Resource5();
             }
-            string remainder = StringExtensions.TrimPrefix(StringExtensions.SkipFirst(dirTo, returner.Length), StringResources.Resource185(), StringComparison.CurrentCulture); // remove the leading separator, it will be recombined below...
-            return StringExtensions.JoinNonBlank(StringResources.Resource185(), new object[] { fixError, remainder });
+            string remainder = StringExtensions.TrimPrefix(StringExtensions.SkipFirst(dirTo, commonParent.Length), StringResources.Resource185(), StringComparison.CurrentCulture); // remove the leading separator, it will be recombined below...
+            return StringExtensions.JoinNonBlank(StringResources.Resource185(), new object[] { upSteps, remainder });
         }
 
 
