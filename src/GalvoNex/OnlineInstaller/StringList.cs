@@ -127,9 +127,9 @@ public class StringList : List<string>, ICloneable
 	}
 
 	/// <exception cref="OutOfMemoryException"></exception>
-	public static StringList SplitDropLastTwo(string separatorString)
+	public static StringList SplitDropLastTwo(string nullSeparatedText)
 	{
-		var result = new StringList(separatorString.Split('\0'));
+		var result = new StringList(nullSeparatedText.Split('\0'));
 		// Assumes at least two pieces; an input with no separator gives one piece and the second
 		// RemoveAt throws.
 		result.RemoveAt(result.Count - 1);
