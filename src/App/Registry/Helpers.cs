@@ -131,7 +131,7 @@ namespace App.Registry
             FindTextBounds(line, out int offset, out int limit);
             return line.Substring(offset, limit - offset).
                 Replace(StringResources.Resource129(), StringResources.Resource127()).Replace(StringResources.Resource131(), StringResources.Resource319()).
-                Replace(StringResources.Resource365(), System.Environment.NewLine).Replace(StringResources.Resource366(), '\u00A0'.ToString()).Replace(StringResources.Resource367(), StringResources.Resource185());
+                Replace(StringResources.Resource365(), System.Environment.NewLine).Replace(StringResources.Resource366(), CharExtensions.NoBreakSpace.ToString()).Replace(StringResources.Resource367(), StringResources.Resource185());
         }
         /// <summary>
         /// Finds the core text between leading and trailing punctuation, so that one dictionary key
@@ -268,7 +268,7 @@ namespace App.Registry
                 }
                 if (!found) { translation = msgContext; }
             }
-            translation = translation.Replace(StringResources.Resource131(), StringResources.Resource319()).Replace(StringResources.Resource129(), StringResources.Resource127()).Replace(StringResources.Resource371(), StringResources.Resource185()).Replace(StringResources.Resource366(), '\u00A0'.ToString());
+            translation = translation.Replace(StringResources.Resource131(), StringResources.Resource319()).Replace(StringResources.Resource129(), StringResources.Resource127()).Replace(StringResources.Resource371(), StringResources.Resource185()).Replace(StringResources.Resource366(), CharExtensions.NoBreakSpace.ToString());
             // The trimmed punctuation from the original is put back around the translated core.
             translation = StringExtensions.TakeLeft(text, offset) + translation + StringExtensions.SkipFirst(text, limit);
             // Placeholders are filled after lookup, so dictionary keys keep the placeholder
@@ -283,7 +283,7 @@ namespace App.Registry
         }
 
         private static readonly char[] leadingTrimChars = new char[] { ' ', '.', ',', '*', ')' };
-        private static readonly char[] trailingTrimChars = new char[] { ' ', '.', ',', '…', ':', '²', '³', '(', '™', '©', '®', '\u00A0' };
+        private static readonly char[] trailingTrimChars = new char[] { ' ', '.', ',', '…', ':', '²', '³', '(', '™', '©', '®', CharExtensions.NoBreakSpace };
 
         private static Dictionary<string, string> translations;
         private static string currentLanguage = StringResources.Resource357();
